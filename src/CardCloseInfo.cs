@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CardCloseInfo : MonoBehaviour {
+
+	public CardUiInfo card;
+
+	/// <summary>
+	/// Closes the info panel of the linked card.
+	/// </summary>
+	public void CloseInfo() 
+	{
+		card.ViewCardInfo (false);
+	}
+}
