@@ -17,7 +17,7 @@ public class CardAlchemiInfo : MonoBehaviour
     {
         switch (cardInfo.interactiveType)
         {
-            case CardUiInfo.InteractiveType.CardAlchemi:
+            case CardUiInfo.Interactive.Active:
                 MainManager.Instance.extendedCompoments.cardManager.combinedCard = cardInfo.card;
                 // Places one copy in each of the three card boxes, starting from this item's
                 // position.

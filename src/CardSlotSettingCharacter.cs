@@ -31,6 +31,7 @@ public class CardSlotSettingCharacter : MonoBehaviour {
             Rect rect = new Rect(0, 0, card.cardIcon.width,
                     card.cardIcon.height);
             abilityIcon.sprite = Sprite.Create(card.cardIcon, rect, new Vector2(0.5f, 0.5f), 100.0f);
+            abilityIcon.enabled = true;
             abilityIcon.color = MainManager.Instance.extendedCompoments.menuManager.abilityUsing[(int)card.usingType];
 
             //finaly

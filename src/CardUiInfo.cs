@@ -94,9 +94,9 @@ public class CardUiInfo : MonoBehaviour
         // fields before that component is removed.
         copyedCard = Instantiate(gameObject);
         copyedCard.GetComponentInChildren<CardUiInfo>().description.text = copyedCard.GetComponent<CardUiInfo>().card.description;
-        // Negative cards show their value in red and all others in green; the short description
+        // Attack cards show their value in red and all others in green; the short description
         // replaces the full one set just above.
-        if(card.abilityType == UFE3D.CardAbilityType.Negativ)
+        if(card.abilityType == CardInfo.AbilityType.Attack)
         {
             copyedCard.GetComponentInChildren<CardUiInfo>().description.text = card.descriptionShort.Replace("%value%", "<color=red>" + card.value.ToString() + "</color>");
         }

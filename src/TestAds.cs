@@ -33,11 +33,13 @@ public class TestAds : MonoBehaviour
         loadingPanel.SetActive(true);
         // Paired with the removal in OnDisable.
         GBNHZinit.AddOnLoadListener(OnAdsLoad);
+        LANRIDORCloud.AddOnLoadListener(OnLoad);
     }
 
     private void OnDisable()
     {
         GBNHZinit.RemoveOnLoadListener(OnAdsLoad);
+        LANRIDORCloud.RemoveOnLoadListener(OnLoad);
     }
 
     private void OnAdsLoad(bool ok)

@@ -1,4 +1,3 @@
-using GarsaRen;
 using UnityEngine;
 
 public class WeaponActivator : MonoBehaviour
