@@ -141,6 +141,7 @@ public class MapManager : MonoBehaviour
                 // Type and opponent are restored before GenerateStage; with isGeneratedBefore set,
                 // it only rebuilds the icons and does not reroll.
                 locations[i].locationType = (MapLocationInfo.LocationType)cell.locationsId[d, i];
+                locations[i].idEnemyFighter = cell.enemyesFighters[d, i];
                 locations[i].enemyFighter = MainManager.Instance.fighterInfos.fightersManagers[cell.enemyesFighters[d, i]];
                 if (i > 0)
                 {

@@ -66,6 +66,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            builds.Clear();
             loaded.Clear();
             queue.Clear();
             active = new Scene { handle = -2, name = "" };

@@ -337,7 +337,11 @@ namespace UnityEngine
         /// <summary>Drops every object, scene and pending call, as at the start of a new run.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList()) g.destroyed = true;
+            foreach (GameObject g in objects.ToList())
+            {
+                g.destroyed = true;
+                foreach (Component c in g.components) c.destroyed = true;
+            }
             objects.Clear(); destroys.Clear(); coroutines.Clear(); later.Clear(); Reports.Clear();
             SceneManager.Reset();
             Time.time = 0; Time.timeScale = 1;
