@@ -139,7 +139,7 @@ public static class Program
             TextMesh mesh = go.GetComponent<TextMesh>();
             if (mesh != null) lines.Add("  " + Short(go) + " (TextMesh): " + mesh.text);
             Image icon = go.GetComponent<Image>();
-            if (icon != null && icon.enabled && go.name.StartsWith("icon") && icon.sprite) lines.Add("  " + Short(go) + " = " + icon.sprite.name + " at " + go.transform.position);
+            if (icon != null && icon.enabled && go.name.StartsWith("icon") && icon.sprite) lines.Add("  " + Short(go) + " = " + icon.sprite.name + (go.name == "iconPlayer" ? " at " + go.transform.position : ""));
         }
         IEnumerable<string> buttons = visible.Select(g => (Behaviour)g.GetComponent<Button>() ?? g.GetComponent<Toggle>())
             .Where(b => b != null && Clickable(b)).Select(b => Short(b.gameObject) + (b is Toggle t ? (t.isOn ? "[on]" : "[off]") : ""));

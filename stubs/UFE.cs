@@ -124,6 +124,8 @@ public class UFE : MonoBehaviour
 
     void Update() => CheckEnd();
 
+    void OnDestroy() => gameRunning = false;
+
     /// <summary>The host's input: the fighter (1 or 2) presses a button and the move bound to it runs.</summary>
     public static void PressButton(int player, ButtonPress button)
     {

@@ -337,12 +337,10 @@ namespace UnityEngine
         /// <summary>Drops every object, scene and pending call, as at the start of a new run.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList())
-            {
-                g.destroyed = true;
-                foreach (Component c in g.components) c.destroyed = true;
-            }
-            objects.Clear(); destroys.Clear(); coroutines.Clear(); later.Clear(); Reports.Clear();
+            foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            objects.Clear();
+            Application.targetFrameRate = -1;
+            Application.quitRequested = false; destroys.Clear(); coroutines.Clear(); later.Clear(); Reports.Clear();
             SceneManager.Reset();
             Time.time = 0; Time.timeScale = 1;
         }

@@ -23,7 +23,7 @@ public class Harness
     {
         string screen = "";
         foreach (string command in commands) screen = Program.Command(command);
-        Assert.DoesNotContain("exception:", screen);
+        Assert.False(screen.Contains("exception:"), screen);
         return screen;
     }
 
