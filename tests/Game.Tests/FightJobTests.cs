@@ -25,15 +25,15 @@ public class FightJobTests
     }
 
     /// <summary>From the menu to the presentation, through the map's fight button.</summary>
-    string ToPresentation(Action<SaveCell> setup)
+    string ToPresentation(Action<SaveCell> setup, string map = "Easy")
     {
         game.StartWith("Main", setup);
-        return game.Do("click map", "wait 1", "click difficulties", "wait 1", "click Easy", "click fight");
+        return game.Do("click map", "wait 1", "click difficulties", "wait 1", "click " + map, "click fight");
     }
 
-    string ToFight(Action<SaveCell> setup, Action beforeFight = null)
+    string ToFight(Action<SaveCell> setup, Action beforeFight = null, string map = "Easy")
     {
-        ToPresentation(setup);
+        ToPresentation(setup, map);
         beforeFight?.Invoke();
         string screen = game.Do("wait 4");
         // No crits or dodges unless a test asks for them.
@@ -330,5 +330,66 @@ public class FightJobTests
         game.Do("click reduceHealth");
         Assert.InRange(P2.currentLifePoints, 50, 51);
         Assert.Contains("cheatsPanel/trainingMode[off]", game.Do("click trainingMode", "click trainingMode"));
+    }
+
+    [Fact]
+    public void Rule_CritRaisesTheHitAndDodgeMakesItMiss()
+    {
+        ToFight(Equipped, () => Inventory.enemyAbilities.Clear());
+        Stats(1).criticalChance = 100;
+        string screen = game.Do("press 1 Button1");
+        Assert.Contains("alert: Double damage (Kai)", screen);
+        Hit punch = P1.moves[0].attackMoves[0].hits[0];
+        Assert.Equal(65 + 10 * 1.5f, punch.damageOnHit);
+        Assert.Equal(punch.damageOnHit / 3, punch.damageOnBlock);
+        Assert.Equal(1000 - 80, P2.currentLifePoints, 0);
+        Assert.Equal(80 / 20f, P1.currentGaugePoints, 3);
+        Assert.Equal(80 / 10f, P2.currentGaugePoints, 3);
+
+        Stats(1).dodge = 100;
+        float life = P1.currentLifePoints;
+        screen = game.Do("press 2 Button2");
+        Assert.Contains("alert: Miss", screen);
+        Assert.Equal(life, P1.currentLifePoints, 1);
+        Stats(1).dodge = -1;
+        game.Do("press 2 Button2");
+        Assert.Equal(life - 80, P1.currentLifePoints, 0);
+    }
+
+    [Fact]
+    public void Rule_RewardGrowsWithDifficultyAndEnemyAndLivesResetAfterTheLast()
+    {
+        ToFight(cell => { cell.activeDifficulty = 2; cell.idBattle = 4; cell.difficultyLivesCurrent[2] = -1; }, null, "Hard");
+        Assert.Equal(MapLocationInfo.EnemyType.SemiBoss, Inventory.enemyType);
+        Assert.All(Inventory.enemyAbilities, c => Assert.Equal(CardInfo.Level.Heroic, c.level));
+        P1.currentLifePoints = 1;
+        string screen = game.Do("press 2 Button1");
+        Assert.Contains("afterFight/reward: Reward " + (25 + 12 + 12), screen);
+        Assert.DoesNotContain("extraLife/offer", screen);
+        Assert.False(Harness.Named("nextStage").activeSelf);
+        Assert.Equal(0, Harness.Cell.idBattle);
+        Assert.Equal(3, Harness.Cell.difficultyLivesCurrent[2]);
+
+        ToFight(cell => { cell.activeDifficulty = 2; cell.idBattle = 4; }, null, "Hard");
+        screen = Win(game);
+        Assert.Contains("afterFight/reward: Reward " + (100 + 50 + 25), screen);
+        Assert.Contains("afterFight/battle: Level 5/10", screen);
+        Assert.Equal(CardInfo.Level.Heroic, Inventory.cards[Harness.Cell.playerCards[0]].level);
+    }
+
+    [Fact]
+    public void Rule_EnemyCardsTakeTheDifficultysLevelRaisedByTheEnemyType()
+    {
+        game.Start("Main");
+        Inventory.enemy = Scenes.assets.fighters[3];
+        Inventory.GenerateEnemeysCards(MapLocationInfo.EnemyType.Normal, 1);
+        Assert.All(Inventory.enemyAbilities.Concat(Inventory.enemySpells), c => Assert.Equal(CardInfo.Level.Uncommon, c.level));
+        Assert.Equal(new[] { CardInfo.AbilityType.Attack, CardInfo.AbilityType.Attack, CardInfo.AbilityType.Defense, CardInfo.AbilityType.Defense },
+            Inventory.enemyAbilities.Select(c => c.abilityType));
+        Inventory.GenerateEnemeysCards(MapLocationInfo.EnemyType.Boss, 3);
+        Assert.Equal(6, Inventory.enemyAbilities.Count + Inventory.enemySpells.Count);
+        Assert.All(Inventory.enemyAbilities.Concat(Inventory.enemySpells), c => Assert.Equal(CardInfo.Level.Epic, c.level));
+        Assert.All(Inventory.enemySpells, c => Assert.NotNull(c.moveActiveCard));
+        Assert.Equal(Array.IndexOf(Inventory.cards, Inventory.enemySpells[0]), Inventory.GetCardId(Inventory.enemySpells[0]));
     }
 }
