@@ -82,6 +82,19 @@ public static class Scenes
 
     static AudioClip[] Clips(string prefix, int count) => Enumerable.Range(0, count).Select(i => GameAssets.Clip(prefix + i)).ToArray();
 
+    /// <summary>The sprite and colour tables a card is filled from, by enum value; MenuManager and AfterFight hold the same.</summary>
+    static void CardTables(MonoBehaviour holder)
+    {
+        string[] types = Enum.GetNames(typeof(CardInfo.AbilityType)), levels = Enum.GetNames(typeof(CardInfo.Level));
+        Set(holder, "abilityTypeBg", Sprites("typeBg_", types));
+        Set(holder, "abilityTypeIcon", Sprites("typeIcon_", types));
+        Set(holder, "abilityUsingBg", Sprites("usingBg_", types));
+        Set(holder, "abilityUsing", Colors(2));
+        Set(holder, "levelColor", Colors(5));
+        Set(holder, "levelIcon", Sprites("levelIcon_", levels));
+        Set(holder, "levelCardBg", Sprites("levelBg_", levels));
+    }
+
     // === Prefabs ===
 
     /// <summary>The menu's card: images and texts, an info button, and the shop, fusion and inventory panels (off until used).</summary>
@@ -222,13 +235,7 @@ public static class Scenes
 
         MenuManager menu = ext.menuManager = Add<MenuManager>("MenuManager");
         menu.cardPrefab = a.cardPrefab;
-        menu.abilityTypeBg = Sprites("typeBg_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        menu.abilityTypeIcon = Sprites("typeIcon_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        menu.abilityUsingBg = Sprites("usingBg_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        menu.abilityUsing = Colors(2);
-        menu.levelColor = Colors(5);
-        menu.levelIcon = Sprites("levelIcon_", Enum.GetNames(typeof(CardInfo.Level)));
-        menu.levelCardBg = Sprites("levelBg_", Enum.GetNames(typeof(CardInfo.Level)));
+        CardTables(menu);
 
         CardManager cm = ext.cardManager = Add<CardManager>("CardManager");
         cm.cards = a.cards;
@@ -546,13 +553,7 @@ public static class Scenes
         after.globalInfo = a.globalInfo;
         after.cardPrefab = a.cardPrefab;
         after.cardExplosion = after.cardShine = a.particle;
-        after.abilityTypeBg = Sprites("typeBg_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        after.abilityTypeIcon = Sprites("typeIcon_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        after.abilityUsingBg = Sprites("usingBg_", Enum.GetNames(typeof(CardInfo.AbilityType)));
-        after.abilityUsing = Colors(2);
-        after.levelColor = Colors(5);
-        after.levelIcon = Sprites("levelIcon_", Enum.GetNames(typeof(CardInfo.Level)));
-        after.levelCardBg = Sprites("levelBg_", Enum.GetNames(typeof(CardInfo.Level)));
+        CardTables(after);
         after.fightScene = "Presentation";
         after.menuScene = "Main";
         after.extraLife = Go("extraLife", t, false);

@@ -392,4 +392,12 @@ public class FightJobTests
         Assert.All(Inventory.enemySpells, c => Assert.NotNull(c.moveActiveCard));
         Assert.Equal(Array.IndexOf(Inventory.cards, Inventory.enemySpells[0]), Inventory.GetCardId(Inventory.enemySpells[0]));
     }
+
+    [Fact]
+    public void J14_PausePanelAsksForThePauseAdOnce()
+    {
+        ToFight(cell => { });
+        Assert.Contains("ads: show 'pause' asked", game.Do("click pause"));
+        Assert.DoesNotContain("ads:", game.Do("click resume", "click pause"));
+    }
 }

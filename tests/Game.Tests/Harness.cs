@@ -15,7 +15,9 @@ public class Harness
     {
         UnityEngine.Random.InitState(7);
         Program.Start(save, scene);
-        return Program.Screen();
+        string screen = Program.Screen();
+        Assert.False(screen.Contains("exception:"), screen);
+        return screen;
     }
 
     /// <summary>Runs the commands in order and returns what the screen showed after the last.</summary>

@@ -49,18 +49,6 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J14_PausePanelAsksForThePauseAd()
-    {
-        game.Start("Logo");
-        GameObject pause = new GameObject("pausePanel");
-        pause.AddComponent<PauseADS>();
-        Assert.Contains("ads: show 'pause' asked", game.Do("wait 0.1"));
-        pause.SetActive(false);
-        pause.SetActive(true);
-        Assert.DoesNotContain("ads:", game.Do("wait 0.1"));
-    }
-
-    [Fact]
     public void J15_EventBusCallsListenersUntilRemoved()
     {
         int heard = 0;
