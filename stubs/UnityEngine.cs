@@ -354,7 +354,7 @@ namespace UnityEngine
             GameObject copy = CloneTree(source, map);
             buildingScene = saved;
             foreach (var pair in map.Where(p => p.Key is Component).ToList())
-                CopyFields(pair.Key, pair.Value, map, !(pair.Key is Transform));
+                CopyFields(pair.Key, pair.Value, map);
             copy.name = source.name + "(Clone)";
             copy.active = source.active;
             if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
@@ -369,9 +369,6 @@ namespace UnityEngine
             Transform st = source.transform, ct = copy.transform;
             map[st] = ct;
             ct.localPosition = st.localPosition; ct.localScale = st.localScale; ct.localEulerAngles = st.localEulerAngles;
-            ((RectTransform)ct).sizeDelta = ((RectTransform)st).sizeDelta;
-            ((RectTransform)ct).anchorMin = ((RectTransform)st).anchorMin;
-            ((RectTransform)ct).anchorMax = ((RectTransform)st).anchorMax;
             foreach (Component c in source.components.Skip(1))
             {
                 Component n = (Component)Activator.CreateInstance(c.GetType());
@@ -385,13 +382,11 @@ namespace UnityEngine
                 GameObject cc = CloneTree(child.gameObject, map);
                 cc.transform.parentT = ct;
                 ct.children.Add(cc.transform);
-                Engine.objects.Remove(cc);
-                Engine.objects.Add(cc);
             }
             return copy;
         }
 
-        static void CopyFields(Object from, Object to, Dictionary<Object, Object> map, bool all)
+        static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
             bool stub = from.GetType().Assembly == typeof(Engine).Assembly;
             for (Type t = from.GetType(); t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Transform) && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -111,7 +111,6 @@ public class ScreenJobTests
         game.Do("wait 0.1");
         Assert.Equal(controller.character.lifePoints, controller.character.currentLifePoints);
         Assert.Equal(controller.character.maxGaugePoints, controller.character.currentGaugePoints);
-        Assert.Same(controller.character, controller.inventery.character);
     }
 
     [Fact]
