@@ -396,10 +396,9 @@ public static class Scenes
         cm.startPosParticle = Go("particleStart", c, true, 0, -300).transform;
         cm.endPosParticle = Go("particleEnd", c, true, 0, 300).transform;
 
-        // Map: five difficulties of ten stages, the difficulty dialog and the fight button
+        // Map: five difficulties of ten stages, each with its fight button, and the difficulty dialog
         Transform p = mapW.transform;
         Btn("back", p, ui, "SelectWindow", "down");
-        Btn("fight", p, main, "StartFight");
         Btn("difficulties", p, ui, "ViewQDifficulty", true);
         ui.qDifficultyWindow = Dialog("qDifficulty", c, ui, "ViewQDifficulty", out ui.qDifficultyBackground, out ui.qDifficultyStartPos);
         main.difficultyMaps = new MapManager[5];
@@ -417,6 +416,7 @@ public static class Scenes
             map.lineRenderer = map.gameObject.AddComponent<UILineRenderer>();
             map.playerIcon = Add<Image>("iconPlayer", map.transform).Also(i => i.sprite = GameAssets.Sprite("marker")).transform;
             Btn("regenerate", map.transform, map, "ReGenerateMap");
+            Btn("fight", map.transform, main, "StartFight");
             map.locations = Enumerable.Range(0, 10).Select(i =>
             {
                 MapLocationInfo stage = Add<MapLocationInfo>("stage" + i, map.transform);

@@ -1,6 +1,7 @@
 // Stand-in for the fighting-game engine asset (UFE and its types). A plain engine: it starts a game when its
 // object is switched on, runs a move when the host presses a fighter's button, deals a move's damage, fires its
-// events in its order and ends the game at zero life. No physics, animation, AI or network.
+// events in its order and ends the game at zero life. Round 1 begins on its first frame. No physics, animation,
+// AI or network.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -88,6 +89,7 @@ public class UFE : MonoBehaviour
     public static bool gameRunning;
     static ControlsScript player1, player2;
     static bool ended;
+    bool roundBegun;
 
     /// <summary>The engine's settings and its victory screen, as the scene sets them.</summary>
     public GlobalInfo globalInfo;
@@ -107,8 +109,8 @@ public class UFE : MonoBehaviour
         player2 = Spawn(config.p2CharStorage, 2);
         gameRunning = true;
         ended = false;
+        roundBegun = false;
         Fire(OnGameBegin, GetPlayer1(), GetPlayer2(), config.stages.FirstOrDefault());
-        Fire(OnRoundBegins, 1);
     }
 
     static ControlsScript Spawn(CharacterInfo info, float x)
@@ -122,7 +124,12 @@ public class UFE : MonoBehaviour
         return controls;
     }
 
-    void Update() => CheckEnd();
+    /// <summary>Round 1 begins on the engine's first frame, once the fighters' scripts have started.</summary>
+    void Update()
+    {
+        if (!roundBegun) { roundBegun = true; FireRoundBegins(1); }
+        CheckEnd();
+    }
 
     void OnDestroy() => gameRunning = false;
 
@@ -168,7 +175,12 @@ public class UFE : MonoBehaviour
     }
 
     public static void FireAlert(string alertMessage, CharacterInfo player) => Engine.Report("alert: " + alertMessage + " (" + player?.characterName + ")");
-    public static void FireRoundBegins(int roundNumber) => Fire(OnRoundBegins, roundNumber);
+    /// <summary>A round's start fills each fighter's life to its lifePoints.</summary>
+    public static void FireRoundBegins(int roundNumber)
+    {
+        foreach (ControlsScript player in new[] { player1, player2 }) if (player) player.myInfo.currentLifePoints = player.myInfo.lifePoints;
+        Fire(OnRoundBegins, roundNumber);
+    }
     public static void EndGame() => gameRunning = false;
 
     /// <summary>Calls each handler in the order they were added, but none of an object already destroyed.</summary>

@@ -58,7 +58,10 @@ public class FightJobTests
     [Fact]
     public void J9_StartFightFillsTheInventoryAndLoadsThePresentation()
     {
-        string screen = ToPresentation(Equipped);
+        // A restored Easy map at its fourth battle: the fight starts only from the shown map, at that stage.
+        game.StartWith("Main", cell => { Equipped(cell); cell.difficultyIsGenerated[0] = true; cell.idBattle = 3; cell.enemyesFighters[0, 3] = 5; cell.locationsId[0, 3] = 2; });
+        Assert.Contains("nothing clickable named fight", game.Do("click map", "wait 1", "click fight"));
+        string screen = game.Do("click difficulties", "wait 1", "click Easy", "click fight");
         Assert.Contains("[scenes] Presentation", screen);
         Assert.Equal(new[] { "CARD_DAMAGE_Common", null, "CARD_HEALTH_Common", null }, Inventory.playerAbilities.Select(c => c?.name));
         Assert.Equal(new[] { "CARD_STRIKE_Common", "CARD_HEAL_Common" }, Inventory.playerSpells.Select(c => c.name));
@@ -66,10 +69,9 @@ public class FightJobTests
         Assert.All(Inventory.enemyAbilities, c => { Assert.Equal(CardInfo.UsingType.Passive, c.usingType); Assert.Equal(CardInfo.Level.Common, c.level); });
         Assert.Equal(2, Inventory.enemySpells.Count);
         Assert.All(Inventory.enemySpells, c => Assert.Equal(CardInfo.UsingType.Active, c.usingType));
-        SaveCell cell = Harness.Cell;
-        Assert.Same(Inventory.fighterManagers[cell.enemyesFighters[0, 0]], Inventory.enemy);
+        Assert.Same(Inventory.fighterManagers[5], Inventory.enemy);
         Assert.Equal("KAI", Inventory.player.nameModel);
-        Assert.Equal("theme" + cell.locationsId[0, 0], Scenes.assets.globalInfo.stages[0].music.name);
+        Assert.Equal("theme2", Scenes.assets.globalInfo.stages[0].music.name);
         Assert.Same(Inventory.enemy.character, Scenes.assets.globalInfo.p2CharStorage);
     }
 
@@ -107,6 +109,7 @@ public class FightJobTests
     {
         string screen = ToFight(Equipped);
         Assert.Equal(1100, P1.lifePoints);
+        Assert.Equal(1100, P1.currentLifePoints, 0);
         Assert.Contains("[spell] spell1 dimmed", screen);
         Assert.Equal(10, Stats(1).damage);
 
