@@ -88,7 +88,7 @@ public static class Scenes
         string[] types = Enum.GetNames(typeof(CardInfo.AbilityType)), levels = Enum.GetNames(typeof(CardInfo.Level));
         Set(holder, "abilityTypeBg", Sprites("typeBg_", types));
         Set(holder, "abilityTypeIcon", Sprites("typeIcon_", types));
-        Set(holder, "abilityUsingBg", Sprites("usingBg_", types));
+        Set(holder, "abilityUsingBg", Sprites("usingBg_", Enum.GetNames(typeof(CardInfo.UsingType))));
         Set(holder, "abilityUsing", Colors(2));
         Set(holder, "levelColor", Colors(5));
         Set(holder, "levelIcon", Sprites("levelIcon_", levels));

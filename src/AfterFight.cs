@@ -192,11 +192,7 @@ public class AfterFight : MonoBehaviour {
 		FindObjectOfType<Fading>().alpha = 1;
 		UFE.EndGame ();
 		LANRIDORFlurry.Instance.pSetEventStr ("GET EXTRA LIFE");
-		// Steps the battle index back by one without going below 0 before reloading the fight
-		// scene.
-		if (SaveManager.Instance.saveData.campainSaver [0].idBattle - 1 >= 0) {
-			SaveManager.Instance.saveData.campainSaver [0].idBattle--;
-		}
+		// A loss keeps the battle index, so the same battle is fought again.
 		SaveManager.Instance.SaveData ();
 		SceneManager.LoadScene (fightScene);
 	}
@@ -264,7 +260,7 @@ public class AfterFight : MonoBehaviour {
 		_cardInfo.abilityIcon.sprite = Sprite.Create (_cardInfo.card.cardIcon, new Rect (0.0f, 0.0f, _cardInfo.card.cardIcon.width, _cardInfo.card.cardIcon.height), new Vector2 (0.5f, 0.5f), 100.0F);
 		_cardInfo.abilityTypeImageBg.sprite = abilityTypeBg [(int)_cardInfo.card.abilityType];
 		_cardInfo.abilityTypeImageIcon.sprite = abilityTypeIcon [(int)_cardInfo.card.abilityType];
-		_cardInfo.abilityUsingBg.sprite = abilityUsingBg [(int)_cardInfo.card.abilityType];
+		_cardInfo.abilityUsingBg.sprite = abilityUsingBg [(int)_cardInfo.card.usingType];
 		_cardInfo.abilityIcon.color = abilityUsing [(int)_cardInfo.card.usingType];
 		_cardInfo.levelText.text = _cardInfo.card.level.ToString();
 		_cardInfo.levelColor.color = levelColor [(int)_cardInfo.card.level];

@@ -60,7 +60,7 @@ public class CardInventery : MonoBehaviour {
 				MainManager.Instance.extendedCompoments.menuManager.SaveCharacterActiveDefenseCards (fighter);
 			}
 		}
-		else if (aType == CardInfo.AbilityType.Combine && uType == CardInfo.UsingType.Active && card.usingType == CardInfo.UsingType.Active) 
+		else if (aType == CardInfo.AbilityType.Combine && card.abilityType == CardInfo.AbilityType.Combine && uType == CardInfo.UsingType.Active && card.usingType == CardInfo.UsingType.Active) 
 		{
 			fighter.activeCards.combineCards [cardId] = card;
 			MainManager.Instance.extendedCompoments.uiManager.SelectWindow ("down");

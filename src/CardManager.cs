@@ -104,7 +104,7 @@ public class CardManager : MonoBehaviour
                     // every AbilityType, UsingType and Level value.
                     ci.abilityTypeImageBg.sprite = mm.abilityTypeBg[(int)ci.card.abilityType];
                     ci.abilityTypeImageIcon.sprite = mm.abilityTypeIcon[(int)ci.card.abilityType];
-                    ci.abilityUsingBg.sprite = mm.abilityUsingBg[(int)ci.card.abilityType];
+                    ci.abilityUsingBg.sprite = mm.abilityUsingBg[(int)ci.card.usingType];
                     ci.abilityIcon.color = mm.abilityUsing[(int)ci.card.usingType];
                     ci.levelText.text = ci.card.level.ToString();
                     ci.levelColor.color = mm.levelColor[(int)ci.card.level];
@@ -300,7 +300,8 @@ public class CardManager : MonoBehaviour
     public void Combine()
     {
         // Money is checked against the unrounded half price, but the rounded amount is taken off.
-        if (combinedCard && MainManager.Instance.money >= combinedCard.price / 2f)
+        // An Epic card has no next level, so it is not combined.
+        if (combinedCard && combinedCard.level < CardInfo.Level.Epic && MainManager.Instance.money >= combinedCard.price / 2f)
         {
             GBNHZshow.Instance.Show("card");
             MainManager.Instance.money -= Mathf.RoundToInt(combinedCard.price / 2f);
@@ -308,8 +309,8 @@ public class CardManager : MonoBehaviour
             delay = 2;
             int i = 0;
             // Removes up to three owned copies of the card, one per pass, saving after each one.
-            // Every copy found counts toward the three.
-            while (playerCards.Count > 0 && i < 3)
+            // Every copy found counts toward the three; the loop ends when no copy is left.
+            while (playerCards.Count > 0 && i < 3 && GetCountCard(combinedCard) > 0)
             {
                 foreach (CardInfo c in playerCards)
                 {
@@ -386,8 +387,8 @@ public class CardManager : MonoBehaviour
             newCard.level = (CardInfo.Level)((int)newCard.level + 1);
 
             int number = 0;
-            // Only the first match in the catalogue is granted. If none matches, number stays 0
-            // and cards[0] is shown even though nothing was added.
+            // Only the first match in the catalogue is granted. Each card below Epic needs its next
+            // level there: with no match, number stays 0 and cards[0] is shown.
             for (int i2 = 0; i2 < cards.Length; i2++)
             {
                 if (newCard.level == cards[i2].level)

@@ -12,8 +12,12 @@ public class CardsActiveManager : MonoBehaviour
         // Добавляем вампиризм 
         UFE.OnHit += VempiricHeal;
     }
+    void OnDestroy()
+    {
+        UFE.OnHit -= VempiricHeal;
+    }
     /// <summary>
-    /// Drain amount kept from the last Vampiric cast for the hit handler.
+    /// Drain amount of the last Vampiric cast.
     /// </summary>
     float value;
 
@@ -180,7 +184,7 @@ public class CardsActiveManager : MonoBehaviour
         }
         else
         { 
-            ShieldCast castShield = UFE.GetPlayer1ControlsScript().gameObject.AddComponent<ShieldCast>();
+            ShieldCast castShield = UFE.GetPlayer2ControlsScript().gameObject.AddComponent<ShieldCast>();
             castShield.character = character;
             castShield.card = card;
         }
@@ -196,7 +200,7 @@ public class CardsActiveManager : MonoBehaviour
         }
         else
         {
-            BlockCast castBlock = UFE.GetPlayer1ControlsScript().gameObject.AddComponent<BlockCast>();
+            BlockCast castBlock = UFE.GetPlayer2ControlsScript().gameObject.AddComponent<BlockCast>();
             castBlock.character = character;
             castBlock.card = card;
         }
@@ -240,8 +244,7 @@ public class CardsActiveManager : MonoBehaviour
 
     }
     /// <summary>
-    /// Heals the last Vampiric caster by the stored value whenever a move named exactly "Vampiric"
-    /// hits.
+    /// Heals the hitter by its Vampiric card's value whenever a move named exactly "Vampiric" hits.
     /// </summary>
     void VempiricHeal(HitBox strokeHitBox,MoveInfo move,CharacterInfo hitter)
     {
@@ -249,7 +252,7 @@ public class CardsActiveManager : MonoBehaviour
         {
             if (move.moveName == "Vampiric")
             {
-                characterCast.currentLifePoints += value;
+                hitter.currentLifePoints += CardWithMove(move, hitter).value;
                 
             }
         }

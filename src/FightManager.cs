@@ -49,6 +49,13 @@ public class FightManager : MonoBehaviour
         UFE.OnGameEnds += OnGameEnds;
     }
 
+    private void OnDestroy()
+    {
+        UFE.OnGameBegin -= OnGameBegin;
+        UFE.OnMove -= OnMove;
+        UFE.OnGameEnds -= OnGameEnds;
+    }
+
     private void Start()
     {
         // PlayOneShot does not loop, so Update counts the clip length down and replays it when the

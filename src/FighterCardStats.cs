@@ -36,6 +36,13 @@ public class FighterCardStats : MonoBehaviour
         UFE.OnRoundBegins += OnRoundBegins;
     }
 
+    private void OnDestroy()
+    {
+        UFE.OnMove -= OnMove;
+        UFE.OnRoundEnds -= OnRoundEnds;
+        UFE.OnRoundBegins -= OnRoundBegins;
+    }
+
     private void Start()
     {
         // AddComponent runs Awake at once, but Start runs later, so the cards applied by SetStats
@@ -137,14 +144,15 @@ public class FighterCardStats : MonoBehaviour
 
     /// <summary>
     /// Both fighters' components receive every move; player tells who made it. Each move first
-    /// restores this fighter's hit boxes from the last dodge or disable. Radius is 0.5, or 0.8 for
-    /// body colliders, and only the first 16 boxes are visible.
+    /// restores this fighter's hit boxes and their script from the last dodge or disable. Radius
+    /// is 0.5, or 0.8 for body colliders, and only the first 16 boxes are visible.
     /// </summary>
     private void OnMove(MoveInfo move, CharacterInfo player)
     {
         if (UFE.GetPlayer1().currentLifePoints > 0 && UFE.GetPlayer2().currentLifePoints > 0 && isRoundPlaying)
         {
             hitBoxes.hitBoxes = defaultHitBoxes;
+            hitBoxes.enabled = true;
             for (int i = 0; i < defaulHitType.Length; i++)
             {
                 hitBoxes.hitBoxes[i].collisionType = defaulHitType[i];

@@ -65,7 +65,9 @@ public class Logo : MonoBehaviour
 
         if (timeCurrent <= 3)
         {
-            fade.fadeSpeed = 0.25f;
+            // The last three seconds fade slowly; after Skip the timer is already out and its
+            // faster speed stays.
+            if (timeCurrent > 0) fade.fadeSpeed = 0.25f;
 
             // The scene changes only once the fade fully covers the screen and the timer has run
             // out; until then FadeOut is called every frame.

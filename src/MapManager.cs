@@ -139,9 +139,11 @@ public class MapManager : MonoBehaviour
             {
                 locations[i].isGeneratedBefore = true;
                 // Type and opponent are restored before GenerateStage; with isGeneratedBefore set,
-                // it only rebuilds the icons and does not reroll.
+                // it only rebuilds the icons and does not reroll. The opponent is marked as used,
+                // so a later regenerate does not repeat it.
                 locations[i].locationType = (MapLocationInfo.LocationType)cell.locationsId[d, i];
                 locations[i].idEnemyFighter = cell.enemyesFighters[d, i];
+                if (!enemyesInMap.Contains(locations[i].idEnemyFighter)) enemyesInMap.Add(locations[i].idEnemyFighter);
                 locations[i].enemyFighter = MainManager.Instance.fighterInfos.fightersManagers[cell.enemyesFighters[d, i]];
                 if (i > 0)
                 {

@@ -95,7 +95,7 @@ public class MenuManager : MonoBehaviour
                     Destroy(old);
                 }
                 cm.inventeryardsObjects.Clear();
-                cm.inventeryCards = cm.playerCards.Distinct().Where(c => c.usingType == selectedCardUsingType && (selectedCardType == CardInfo.AbilityType.Combine || c.abilityType == selectedCardType)).ToList();
+                cm.inventeryCards = cm.playerCards.Distinct().Where(c => c.usingType == selectedCardUsingType && c.abilityType == selectedCardType).ToList();
                 foreach (CardInfo card in cm.inventeryCards)
                 {
                     CardUiInfo ci = CreateCard(card, CardUiInfo.Window.Inventory, cm.inventeryGroupPlayerCards);
@@ -131,7 +131,7 @@ public class MenuManager : MonoBehaviour
         ci.abilityIcon.sprite = Sprite.Create(card.cardIcon, new Rect(0, 0, card.cardIcon.width, card.cardIcon.height), new Vector2(0.5f, 0.5f), 100f);
         ci.abilityTypeImageBg.sprite = abilityTypeBg[(int)card.abilityType];
         ci.abilityTypeImageIcon.sprite = abilityTypeIcon[(int)card.abilityType];
-        ci.abilityUsingBg.sprite = abilityUsingBg[(int)card.abilityType];
+        ci.abilityUsingBg.sprite = abilityUsingBg[(int)card.usingType];
         ci.abilityIcon.color = abilityUsing[(int)card.usingType];
         ci.levelText.text = card.level.ToString();
         ci.levelColor.color = levelColor[(int)card.level];

@@ -47,7 +47,10 @@ public class TestAds : MonoBehaviour
         charText.text += ok ? "Загружены данные по Crosspromo и Youtube\n" : "Не загружены данные по Crosspromo и Youtube\n";
         // This flag records that the callback arrived, not that loading succeeded.
         adsLoaded = true;
-        loadingPanel.SetActive(false);
+        if (balanceLoaded)
+        {
+            loadingPanel.SetActive(false);
+        }
     }
 
     private void OnLoad(string id, bool succsess)

@@ -27,7 +27,7 @@ public class gradientVs : MonoBehaviour
         
         
         gradient.bottomLeft = gradient.bottomRight = Color.Lerp(gradient.bottomRight, colors[cos], Time.deltaTime * 2);
-        gradient.topLeft = gradient.topRight = Color.Lerp(gradient.topRight , colors[cos], Time.deltaTime * 2);
+        gradient.topLeft = gradient.topRight = Color.Lerp(gradient.topRight , colors[sin], Time.deltaTime * 2);
        
         textMeshPro.ForceMeshUpdate();
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -179,6 +180,18 @@ public class FightJobTests
     }
 
     [Fact]
+    public void J11_SecondPlayersShieldAndBlockGoOnItsOwnFighter()
+    {
+        ToFight(cell => { }, () => Enemy("CARD_SHIELD_Common", "CARD_BLOCK_Common"));
+        P2.currentGaugePoints = 100;
+        game.Do("press 2 Button5", "press 2 Button6");
+        Assert.NotNull(UFE.GetPlayer2ControlsScript().GetComponent<ShieldCast>());
+        Assert.NotNull(UFE.GetPlayer2ControlsScript().GetComponent<BlockCast>());
+        Assert.Null(UFE.GetPlayer1ControlsScript().GetComponent<ShieldCast>());
+        Assert.Null(UFE.GetPlayer1ControlsScript().GetComponent<BlockCast>());
+    }
+
+    [Fact]
     public void J11_RegenHealsForItsTimeAndAttackSpellsDealTheirValue()
     {
         ToFight(cell =>
@@ -227,6 +240,8 @@ public class FightJobTests
 
         screen = game.Do("click nextStage", "wait 0.1");
         Assert.Contains("[scenes] Presentation", screen);
+        Assert.DoesNotContain(typeof(UFE).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Select(f => f.GetValue(null)).OfType<Delegate>()
+            .SelectMany(d => d.GetInvocationList()), h => h.Target is UnityEngine.Object o && !o);
         Assert.Same(Inventory.fighterManagers[next], Inventory.enemy);
         Assert.Contains("Canvas/enemyName: " + Inventory.enemy.character.characterName, screen);
     }
@@ -285,7 +300,10 @@ public class FightJobTests
         string screen = game.Do("click extraLife");
         Assert.Contains("analytics: GET EXTRA LIFE", screen);
         Assert.Contains("[scenes] Presentation", screen);
-        Assert.Equal(0, Harness.Cell.idBattle);
+        Assert.Equal(1, Harness.Cell.idBattle);
+        Assert.Contains("[scenes] " + Harness.Cell.arenas[Harness.Cell.locationsId[0, 1]] + ", Fight", game.Do("wait 4"));
+        Stats(2).dodge = -1;
+        Assert.Contains("afterFight/battle: Level 2/10", Win(game));
     }
 
     [Fact]
@@ -357,6 +375,13 @@ public class FightJobTests
         Stats(1).dodge = -1;
         game.Do("press 2 Button2");
         Assert.Equal(life - 80, P1.currentLifePoints, 0);
+
+        // A round's end switches the hit boxes off; the next round's first move brings them back.
+        Stats(1).isRoundPlaying = false;
+        game.Do("wait 0.1");
+        UFE.FireRoundBegins(2);
+        game.Do("press 2 Button2");
+        Assert.True(UFE.GetPlayer1ControlsScript().GetComponent<HitBoxesScript>().enabled);
     }
 
     [Fact]

@@ -191,13 +191,30 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J6_FusionWithTooLittleMoneyChangesNothing()
+    public void J6_FusionWithTooLittleMoneyOrOfAnEpicCardChangesNothing()
     {
         game.StartWith("Main", cell => { cell.money = 40; cell.playerCards.AddRange(new[] { 0, 0, 0 }); });
         game.Do("click fusion", "wait 1", "click CARD_DAMAGE_Common/alchemiInfo", "wait 1", "click combine");
         Assert.Equal(40, Main.money);
         Assert.Equal(3, Main.extendedCompoments.cardManager.playerCards.Count);
         Assert.False(Main.extendedCompoments.cardManager.doAlchemi);
+
+        game.StartWith("Main", cell => { cell.money = 5000; cell.playerCards.Clear(); cell.playerCards.AddRange(new[] { 4, 4, 4 }); });
+        game.Do("click fusion", "wait 1", "click CARD_DAMAGE_Epic/alchemiInfo", "wait 1", "click combine");
+        Assert.Equal(5000, Main.money);
+        Assert.Equal(new[] { 4, 4, 4 }, Harness.Cell.playerCards);
+        Assert.False(Main.extendedCompoments.cardManager.doAlchemi);
+    }
+
+    [Fact]
+    public void J6_FusionNeedingFewerThanThreeCopiesTakesWhatThereIs()
+    {
+        game.StartWith("Main", cell => { cell.money = 100; cell.playerCards.AddRange(new[] { 0, 15 }); });
+        Main.extendedCompoments.cardManager.cardToCombine = 1;
+        game.Do("click fusion", "wait 1", "click CARD_DAMAGE_Common/alchemiInfo", "wait 1");
+        Assert.True(System.Threading.Tasks.Task.Run(() => game.Do("click combine")).Wait(10000));
+        Assert.Equal(new[] { 15, 1 }, Harness.Cell.playerCards);
+        Assert.Equal(50, Harness.Cell.money);
     }
 
     [Fact]
@@ -234,9 +251,14 @@ public class MenuJobTests
         inventery.aType = CardInfo.AbilityType.Attack;
         inventery.uType = CardInfo.UsingType.Active;
         inventery.SelectCard();
-        Assert.All(Fighters[0].passiveCards.defenseCards.Concat(Fighters[0].activeCards.attackCards), Assert.Null);
+        Fighters[0].activeCards.combineCards = new CardInfo[1];
+        inventery.card = Harness.Card("CARD_STRIKE_Common");
+        inventery.aType = CardInfo.AbilityType.Combine;
+        inventery.SelectCard();
+        Assert.All(Fighters[0].passiveCards.defenseCards.Concat(Fighters[0].activeCards.attackCards).Concat(Fighters[0].activeCards.combineCards), Assert.Null);
         Assert.Empty(Harness.Cell.charactersPassiveDefenseCards);
         Assert.Empty(Harness.Cell.charactersActiveAttackCards);
+        Assert.Empty(Harness.Cell.charactersActiveCombineCards);
     }
 
     [Fact]
@@ -265,6 +287,7 @@ public class MenuJobTests
         Main.extendedCompoments.menuManager.selectedCharacterId = enemies[3];
         game.Do("click mapEasy/regenerate");
         Assert.NotEqual(enemies[3], map.locations[3].idEnemyFighter);
+        Assert.Equal(10, map.locations.Select(l => l.idEnemyFighter).Distinct().Count());
         Assert.Equal(map.locations[3].idEnemyFighter, Harness.Cell.enemyesFighters[0, 3]);
         Assert.Equal(enemies[4], map.locations[4].idEnemyFighter);
     }

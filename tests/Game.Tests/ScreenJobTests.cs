@@ -33,6 +33,11 @@ public class ScreenJobTests
         game.Do("click skip");
         Assert.False(music.enabled);
         Assert.Contains("[scenes] Language", game.Do("wait 4"));
+
+        // Skipped once the logo is in, the fade out keeps Skip's speed.
+        game.Start("Logo");
+        game.Do("wait 2", "click skip");
+        Assert.Contains("[scenes] Language", game.Do("wait 1"));
     }
 
     [Fact]
