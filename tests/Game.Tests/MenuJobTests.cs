@@ -212,7 +212,11 @@ public class MenuJobTests
         game.StartWith("Main", cell => { cell.money = 100; cell.playerCards.AddRange(new[] { 0, 15 }); });
         Main.extendedCompoments.cardManager.cardToCombine = 1;
         game.Do("click fusion", "wait 1", "click CARD_DAMAGE_Common/alchemiInfo", "wait 1");
-        Assert.True(System.Threading.Tasks.Task.Run(() => game.Do("click combine")).Wait(10000));
+        string screen = null;
+        System.Threading.Thread combine = new System.Threading.Thread(() => screen = Program.Command("click combine")) { IsBackground = true };
+        combine.Start();
+        Assert.True(combine.Join(10000));
+        Assert.DoesNotContain("exception:", screen);
         Assert.Equal(new[] { 15, 1 }, Harness.Cell.playerCards);
         Assert.Equal(50, Harness.Cell.money);
     }
