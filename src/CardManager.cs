@@ -30,7 +30,7 @@ public class CardManager : MonoBehaviour
     Vector2 sizeDeltaCard;
     public Transform startPosParticle;
     public Transform endPosParticle;
-    CardInfo ccard;
+    CardInfo resultCard;
     bool cardAway;
     GameObject newCardObject;
     public GameObject buttonSkipCombining;
@@ -95,8 +95,8 @@ public class CardManager : MonoBehaviour
                     GameObject newCard = Instantiate(mm.cardPrefab);
                     CardUiInfo ci = newCard.GetComponent<CardUiInfo>();
                     ci.windowSelect = CardUiInfo.Window.Alchemi;
-                    newCard.name += ccard.cardName;
-                    ci.card = ccard;
+                    newCard.name += resultCard.cardName;
+                    ci.card = resultCard;
                     Rect rect = new Rect(0, 0, ci.card.cardIcon.width,
                     ci.card.cardIcon.height);
                     ci.abilityIcon.sprite = Sprite.Create(ci.card.cardIcon, rect, new Vector2(0.5f, 0.5f), 100f);
@@ -279,8 +279,7 @@ public class CardManager : MonoBehaviour
         bool enough = false;
         if (needSameCardsToCombine)
         {
-            var q2 = GetCountCard(card);
-            enough = q2 >= cardToCombine;
+            enough = GetCountCard(card) >= cardToCombine;
         }
         return enough;
     }
@@ -330,38 +329,38 @@ public class CardManager : MonoBehaviour
 
             //delete combined card in character slots
             MenuManager mm = MainManager.Instance.extendedCompoments.menuManager;
-            int copyCountCard = 0;
+            int clearedAttackCopies = 0;
             // Copies the selected fighter puts in slots are cleared, because the player no longer
             // owns them after fusion.
-            int copyCountCard2 = GetCountCard(combinedCard, mm.playerFighters[mm.selectedCharacterId].passiveCards.attackCards.ToList());
+            int attackCopies = GetCountCard(combinedCard, mm.playerFighters[mm.selectedCharacterId].passiveCards.attackCards.ToList());
             if (combinedCard.abilityType == CardInfo.AbilityType.Attack)
             {
-                while (copyCountCard < copyCountCard2)
+                while (clearedAttackCopies < attackCopies)
                 {
                     for (int j = 0; j < mm.playerFighters[mm.selectedCharacterId].passiveCards.attackCards.Length; j++)
                     {
                         if (mm.playerFighters[mm.selectedCharacterId].passiveCards.attackCards[j] == combinedCard)
                         {
                             mm.playerFighters[mm.selectedCharacterId].passiveCards.attackCards[j] = null;
-                            copyCountCard++;
-                            if (copyCountCard >= copyCountCard2) break;
+                            clearedAttackCopies++;
+                            if (clearedAttackCopies >= attackCopies) break;
                         }
                     }
                 }
             }
-            int copyCountCard1 = 0;
-            int copyCountCard3 = GetCountCard(combinedCard, mm.playerFighters[mm.selectedCharacterId].passiveCards.defenseCards.ToList());
+            int clearedDefenseCopies = 0;
+            int defenseCopies = GetCountCard(combinedCard, mm.playerFighters[mm.selectedCharacterId].passiveCards.defenseCards.ToList());
             if (combinedCard.abilityType == CardInfo.AbilityType.Defense)
             {
-                while (copyCountCard1 < copyCountCard3)
+                while (clearedDefenseCopies < defenseCopies)
                 {
                     for (int j = 0; j < mm.playerFighters[mm.selectedCharacterId].passiveCards.defenseCards.Length; j++)
                     {
                         if (mm.playerFighters[mm.selectedCharacterId].passiveCards.defenseCards[j] == combinedCard)
                         {
                             mm.playerFighters[mm.selectedCharacterId].passiveCards.defenseCards[j] = null;
-                            copyCountCard1++;
-                            if (copyCountCard1 >= copyCountCard3) break;
+                            clearedDefenseCopies++;
+                            if (clearedDefenseCopies >= defenseCopies) break;
                         }
                     }
                 }
@@ -380,8 +379,7 @@ public class CardManager : MonoBehaviour
             MainManager.Instance.extendedCompoments.uiManager.windowMenu.raycastTarget = true;
             MainManager.Instance.extendedCompoments.uiManager.windowMenu.GetComponent<Button>().interactable = false;
             //copy and upgrade card
-            CardInfo newCard = new CardInfo();
-            newCard = CopyComponent(combinedCard);
+            CardInfo newCard = CopyComponent(combinedCard);
             // This goes one level up; the result is replaced by the catalogue entry with the same
             // level, type, use and ability.
             newCard.level = (CardInfo.Level)((int)newCard.level + 1);
@@ -465,10 +463,10 @@ public class CardManager : MonoBehaviour
                     }
                 }
             }
-            ccard = cards[number];
+            resultCard = cards[number];
             doAlchemi = true;
             buttonSkipCombining.SetActive(true);
-            LANRIDORFlurry.Instance.pSetEventNameKeyVal("Combine Card", ccard.cardName, ccard.level.ToString());
+            LANRIDORFlurry.Instance.pSetEventNameKeyVal("Combine Card", resultCard.cardName, resultCard.level.ToString());
             SaveManager.Instance.SaveData();
         }
     }
@@ -493,10 +491,10 @@ public class CardManager : MonoBehaviour
     T CopyComponent<T>(T original)
     {
         // Copied fields can be restricted with BindingFlags
-        System.Type type = original.GetType();
-        var copy = (T)System.Activator.CreateInstance(type);
+        Type type = original.GetType();
+        var copy = (T)Activator.CreateInstance(type);
 
-        System.Reflection.FieldInfo[] fi = type.GetFields();
+        FieldInfo[] fi = type.GetFields();
         foreach (FieldInfo f in fi)
         {
             if (f.IsStatic) continue;
@@ -506,7 +504,7 @@ public class CardManager : MonoBehaviour
         PropertyInfo[] pi = type.GetProperties();
         foreach (PropertyInfo p in pi)
         {
-            if (!p.CanWrite || !p.CanWrite || p.Name == "name") continue;
+            if (!p.CanWrite || p.Name == "name") continue;
             p.SetValue(copy, p.GetValue(original, null), null);
         }
         return copy;
@@ -531,8 +529,8 @@ public class CardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// About a quarter of the time (roll over 75) only the card of type 1 qualifies, otherwise type
-    /// 0; the roll is made again for each card. If nothing qualifies, indexing the empty list
+    /// About a quarter of the time (roll over 75) only a Passive card qualifies, otherwise an Active
+    /// one; the roll is made again for each card. If nothing qualifies, indexing the empty list
     /// throws.
     /// </summary>
     public CardInfo GetRandomCardByLevel(CardInfo.Level level)
@@ -544,7 +542,7 @@ public class CardManager : MonoBehaviour
             int i = UnityEngine.Random.Range(0, 100);
             if (c.level == level)
             {
-                if (c.usingType == (CardInfo.UsingType)(i > 75 ? 1 : 0))
+                if (c.usingType == (i > 75 ? CardInfo.UsingType.Passive : CardInfo.UsingType.Active))
                 {
                     card.Add(c);
                 }
@@ -558,8 +556,8 @@ public class CardManager : MonoBehaviour
         foreach (CardInfo c in cards)
         {
             int i = UnityEngine.Random.Range(0, 100);
-            // onlyPassive forces the roll to 100, which selects type 1. onlyActive is applied
-            // afterwards, forces 0 and takes priority.
+            // onlyPassive forces the roll to 100, which selects Passive. onlyActive is applied
+            // afterwards, forces 0 (Active) and takes priority.
             i = onlyPassive ? 100 : i;
             i = onlyActive ? 0 : i;
             // Combine as a type means any ability type is accepted.
@@ -567,7 +565,7 @@ public class CardManager : MonoBehaviour
             {
                 if (c.level == level)
                 {
-                    if (c.usingType == (CardInfo.UsingType)(i < 75 ? 0 : 1))
+                    if (c.usingType == (i < 75 ? CardInfo.UsingType.Active : CardInfo.UsingType.Passive))
                     {
                         card.Add(c);
                     }
@@ -577,7 +575,7 @@ public class CardManager : MonoBehaviour
             {
                 if (c.level == level && c.abilityType == type)
                 {
-                    if (c.usingType == (CardInfo.UsingType)(i < 75 ? 0 : 1))
+                    if (c.usingType == (i < 75 ? CardInfo.UsingType.Active : CardInfo.UsingType.Passive))
                     {
                         card.Add(c);
                     }

@@ -93,7 +93,6 @@ public class CardsActiveManager : MonoBehaviour
     /// </summary>
     public CardInfo CardWithMove(MoveInfo move , CharacterInfo character)
     {
-        CardInfo result = null;
         if (move != null)
         {
             if (character == UFE.GetPlayer1())
@@ -103,8 +102,7 @@ public class CardsActiveManager : MonoBehaviour
                     if(card != null)
                     if (card.moveActiveCard.moveName == move.moveName)
                     {
-                        result = card;
-                        return result;
+                        return card;
                     }
                 }
 
@@ -116,13 +114,12 @@ public class CardsActiveManager : MonoBehaviour
                     if (card != null)
                         if (card.moveActiveCard.moveName == move.moveName)
                         {
-                            result = card;
-                            return result;
+                            return card;
                         }
                 }
             }
         }
-        return result;
+        return null;
     }
     void Heal(CharacterInfo character, CardInfo card)
     {
@@ -133,17 +130,17 @@ public class CardsActiveManager : MonoBehaviour
         if (character == UFE.GetPlayer1())
         {
             // Each cast adds another ThornsCast, so thorns stack across casts.
-            ThornsCast bishop = UFE.GetPlayer1ControlsScript().gameObject.AddComponent<ThornsCast>();
-            bishop.enemy = UFE.GetPlayer2ControlsScript();
-            bishop.enemyChar = UFE.GetPlayer2();
-            bishop.card = card;
+            ThornsCast castThorns = UFE.GetPlayer1ControlsScript().gameObject.AddComponent<ThornsCast>();
+            castThorns.enemy = UFE.GetPlayer2ControlsScript();
+            castThorns.enemyChar = UFE.GetPlayer2();
+            castThorns.card = card;
         }
         else
         {
-            ThornsCast bishop = UFE.GetPlayer2ControlsScript().gameObject.AddComponent<ThornsCast>();
-            bishop.enemy = UFE.GetPlayer1ControlsScript();
-            bishop.enemyChar = UFE.GetPlayer1();
-            bishop.card = card;
+            ThornsCast castThorns = UFE.GetPlayer2ControlsScript().gameObject.AddComponent<ThornsCast>();
+            castThorns.enemy = UFE.GetPlayer1ControlsScript();
+            castThorns.enemyChar = UFE.GetPlayer1();
+            castThorns.card = card;
         }
     }
     void Regen(MoveInfo move, CharacterInfo character, CardInfo card)
