@@ -16,7 +16,7 @@ public class Cheats : MonoBehaviour
     void Start()
     {
         // The panel starts hidden, and Update only runs while it is active.
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         // Toggles and the frame-rate field are synced only when a MainManager exists in the scene.
         menu = FindObjectOfType<MainManager>() != null;
     }
@@ -50,7 +50,7 @@ public class Cheats : MonoBehaviour
         // entries.
         if (tutorMode.gameObject.activeInHierarchy)
         {
-            if (on == true)
+            if (on)
             {
                 FindObjectOfType<AudioSource>().PlayOneShot(sounds[0]);
             }
@@ -71,7 +71,7 @@ public class Cheats : MonoBehaviour
         // Adds 200, capped at the maximum; 950 of 1000 becomes 1000.
         if (UFE.GetPlayer1().currentLifePoints > UFE.GetPlayer1().lifePoints)
         {
-            UFE.GetPlayer1().currentLifePoints = (float)UFE.GetPlayer1().lifePoints;
+            UFE.GetPlayer1().currentLifePoints = UFE.GetPlayer1().lifePoints;
         }
     }
     public void OpenAllDifficulty()
@@ -85,11 +85,11 @@ public class Cheats : MonoBehaviour
         // Only the first campaign slot is written.
         SaveManager.Instance.saveData.campainSaver[0].endDifficulty = MainManager.Instance.comlitedLevels;
         SaveManager.Instance.SaveData();
-        UnityEngine.SceneManagement.SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
     public void AddGauge()
     {
-        UFE.GetPlayer1().currentGaugePoints = (float)UFE.GetPlayer1().maxGaugePoints;
+        UFE.GetPlayer1().currentGaugePoints = UFE.GetPlayer1().maxGaugePoints;
     }
     public void ReduceHealth()
     {
@@ -101,7 +101,7 @@ public class Cheats : MonoBehaviour
     }
     public void AddGaugeEnemy()
     {
-        UFE.GetPlayer2().currentGaugePoints = (float)UFE.GetPlayer2().maxGaugePoints;
+        UFE.GetPlayer2().currentGaugePoints = UFE.GetPlayer2().maxGaugePoints;
     }
     public void _CheatAddMoney()
     {

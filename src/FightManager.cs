@@ -240,7 +240,7 @@ public class FightManager : MonoBehaviour
     void OnGameEnds(CharacterInfo winner, CharacterInfo loser)
     {
         // true only when Player1 won. A draw or a Player2 win leaves it false.
-        winFight = (winner == UFE.GetPlayer1()) ;
+        winFight = winner == UFE.GetPlayer1();
         Clean();
     }
 
@@ -339,16 +339,16 @@ public class FightManager : MonoBehaviour
 
 
 
-        MoveInfo[] movesInfo1 = new MoveInfo[2] { new MoveInfo(), new MoveInfo() };
+        MoveInfo[] enemyMovesInfo = new MoveInfo[2] { new MoveInfo(), new MoveInfo() };
 
         if (enemySpells.Count >= 1)
         {
             if (enemySpells[0])
             {
-                movesInfo1[0].animationClip = enemyAnimations[0] = enemySpells[0].moveActiveCard.animationClip;
-                movesInfo1[0] = CopyComponent(enemySpells[0].moveActiveCard, movesInfo1[0]);
-                movesInfo1[0].buttonExecution = new ButtonPress[] { ButtonPress.Button5 };
-                globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 2] = movesInfo1[0];
+                enemyMovesInfo[0].animationClip = enemyAnimations[0] = enemySpells[0].moveActiveCard.animationClip;
+                enemyMovesInfo[0] = CopyComponent(enemySpells[0].moveActiveCard, enemyMovesInfo[0]);
+                enemyMovesInfo[0].buttonExecution = new ButtonPress[] { ButtonPress.Button5 };
+                globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 2] = enemyMovesInfo[0];
                 globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 2].animationClip = enemyAnimations[0];
             }
             else
@@ -365,10 +365,10 @@ public class FightManager : MonoBehaviour
         {
             if (enemySpells[1])
             {
-                movesInfo1[1].animationClip = enemyAnimations[1] = enemySpells[1].moveActiveCard.animationClip;
-                movesInfo1[1] = CopyComponent(enemySpells[1].moveActiveCard, movesInfo1[1]);
-                movesInfo1[1].buttonExecution = new ButtonPress[] { ButtonPress.Button6 };
-                globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 1] = movesInfo1[1];
+                enemyMovesInfo[1].animationClip = enemyAnimations[1] = enemySpells[1].moveActiveCard.animationClip;
+                enemyMovesInfo[1] = CopyComponent(enemySpells[1].moveActiveCard, enemyMovesInfo[1]);
+                enemyMovesInfo[1].buttonExecution = new ButtonPress[] { ButtonPress.Button6 };
+                globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 1] = enemyMovesInfo[1];
                 globalInfo.p2CharStorage.moves[0].attackMoves[lastSize - 1].animationClip = enemyAnimations[1];
             }
             else

@@ -126,16 +126,16 @@ public class FighterCardStats : MonoBehaviour
                 damage += (int)card.value;
                 break;
             case "CARD_DODGE":
-                dodge += (card.value);
+                dodge += card.value;
                 break;
             case "CARD_REGENERATION":
-                regeneration += (card.value);
+                regeneration += card.value;
                 break;
             case "CARD_BURST":
-                burst += (card.value);
+                burst += card.value;
                 break;
             case "CARD_CRITICALCHANCE":
-                criticalChance += (card.value);
+                criticalChance += card.value;
                 break;
             default:
                 break;
@@ -188,38 +188,38 @@ public class FighterCardStats : MonoBehaviour
                         bool critSuccess = criticalChance >= chance;
                         // The move's Hit objects are changed in place. With damage 10 and a crit,
                         // a Weak hit does 65 + 15 = 80 and a third of that on block.
-                        foreach (Hit n in move.hits)
+                        foreach (Hit hit in move.hits)
                         {
-                            n.damageType = DamageType.Points;
-                            switch (n.hitStrength)
+                            hit.damageType = DamageType.Points;
+                            switch (hit.hitStrength)
                             {
                                 case HitStrengh.Weak:
-                                    n.damageOnHit = 65 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 65 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Medium:
-                                    n.damageOnHit = 75 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 75 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Heavy:
-                                    n.damageOnHit = 80 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 80 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Crumple:
-                                    n.damageOnHit = 60 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 60 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Custom1:
-                                    n.damageOnHit = 60 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 60 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Custom2:
-                                    n.damageOnHit = 70 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 70 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                                 case HitStrengh.Custom3:
-                                    n.damageOnHit = 80 + (damage * (critSuccess ? 1.5f : 1.0f));
-                                    n.damageOnBlock = n.damageOnHit / 3;
+                                    hit.damageOnHit = 80 + (damage * (critSuccess ? 1.5f : 1.0f));
+                                    hit.damageOnBlock = hit.damageOnHit / 3;
                                     break;
                             }
                             if (critSuccess)
@@ -228,8 +228,8 @@ public class FighterCardStats : MonoBehaviour
                             }
                             // Set once per hit, so the last hit decides. 80 damage gives 4 + burst
                             // to this fighter and 8 + the opponent's burst to the opponent.
-                            move.gaugeGainOnHit = (n.damageOnHit / 20) + burst;
-                            move.opGaugeGainOnHit = (n.damageOnHit / 10) + opponentStats.burst;
+                            move.gaugeGainOnHit = (hit.damageOnHit / 20) + burst;
+                            move.opGaugeGainOnHit = (hit.damageOnHit / 10) + opponentStats.burst;
                         }
                     }
                 }
