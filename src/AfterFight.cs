@@ -138,8 +138,8 @@ public class AfterFight : MonoBehaviour {
 			reward = 25 + Mathf.RoundToInt (saver.activeDifficulty * 0.25f * 25) + enemyBonus;
 			saver.difficultyLivesCurrent [saver.activeDifficulty]--;
 			// Lives reaching exactly -1 means the last life was just spent, so the timed
-			// extra-life offer opens; the second condition always holds when the first does.
-			if (saver.difficultyLivesCurrent[saver.activeDifficulty] == -1 && saver.difficultyLivesCurrent[saver.activeDifficulty] > -2) {
+			// extra-life offer opens.
+			if (saver.difficultyLivesCurrent[saver.activeDifficulty] == -1) {
 				canContinue = true;
 				extraLife.SetActive(true);
 				standardWindowAfterBattle.SetActive(false);

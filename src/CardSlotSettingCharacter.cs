@@ -40,7 +40,6 @@ public class CardSlotSettingCharacter : MonoBehaviour {
         }
         else
         {
-            MenuManager mm = MainManager.Instance.extendedCompoments.menuManager;
             SetEmpty();
         }
     }

@@ -46,7 +46,7 @@ public class CardUiInfo : MonoBehaviour
         // 60 fps the copy closes about a sixth of the gap per frame.
         if (isView)
         {
-            copyedCard.transform.position = (Vector2.Lerp(copyedCard.transform.position, copyedCard.transform.parent.position, Time.deltaTime * 10));
+            copyedCard.transform.position = Vector2.Lerp(copyedCard.transform.position, copyedCard.transform.parent.position, Time.deltaTime * 10);
             copyedCard.GetComponent<RectTransform>().sizeDelta = Vector2.Lerp(copyedCard.GetComponent<RectTransform>().sizeDelta, startSizeDelta * 2, Time.deltaTime * 10);
             MainManager.Instance.extendedCompoments.uiManager.windowMenu.color = Color.Lerp(MainManager.Instance.extendedCompoments.uiManager.windowMenu.color, new Color(0, 0, 0, 0.7f), Time.deltaTime * 8);
         }

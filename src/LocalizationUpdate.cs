@@ -25,7 +25,7 @@ public class LocalizationUpdate : MonoBehaviour
         foreach (FighterManager fighterManager in mainManager.fighterInfos.fightersManagers)
         {
             fighterManager.description = LANRIDORLocalization.Instance.GetText(fighterManager.nameModel + "INFO");
-            fighterManager.character.characterName = fighterManager.character.characterName = LANRIDORLocalization.Instance.GetText(fighterManager.nameModel);
+            fighterManager.character.characterName = LANRIDORLocalization.Instance.GetText(fighterManager.nameModel);
 
             // Меняем HP
             fighterManager.character.lifePoints = GoogleSheetVariables.Instance._googleSheetCharacterDefault.HEALTH;

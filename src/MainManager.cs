@@ -132,8 +132,6 @@ public class MainManager : MonoBehaviour
         // for each location type value.
         fightingMain.glInfo.stages[0].music = locationsInfo.arenaThemes[(int)difficultyMaps[(int)difficulty].locations[locationInfoNumber].locationType];
 
-        int loc = (int)difficultyMaps[(int)difficulty].locations[difficultyMaps[(int)difficulty].currentStage].locationType;
-
         player = fighterInfos.fightersManagers[extendedCompoments.menuManager.selectedCharacterId];
         enemy = difficultyMaps[(int)difficulty].locations[difficultyMaps[(int)difficulty].currentStage].enemyFighter;
 

@@ -57,10 +57,7 @@ public class MapLocationInfo : MonoBehaviour
     }
     private float RandomFloat(float range)
     {
-        float rndValue = 0;
-        rndValue = UnityEngine.Random.Range(-range, range);
-
-        return rndValue;
+        return UnityEngine.Random.Range(-range, range);
     }
 
     public void GenerateStage(bool randomLoc, Transform locParent, LocationType previousLoc)
@@ -72,8 +69,7 @@ public class MapLocationInfo : MonoBehaviour
 
         mm = MainManager.Instance.extendedCompoments.menuManager;
 
-        // Non-short-circuit OR; both flags are plain bools, so the result matches ||.
-        if (!isGeneratedBefore | needReGenerate)
+        if (!isGeneratedBefore || needReGenerate)
         {
             do
             {
@@ -83,7 +79,7 @@ public class MapLocationInfo : MonoBehaviour
                 idEnemyFighter = UnityEngine.Random.Range(0, mm.playerFighters.Count);
                 enemyFighter = mm.playerFighters[idEnemyFighter];
 
-            } while (enemyFighter == mm.playerFighters[mm.selectedCharacterId] | difManager.enemyesInMap.Contains(idEnemyFighter));
+            } while (enemyFighter == mm.playerFighters[mm.selectedCharacterId] || difManager.enemyesInMap.Contains(idEnemyFighter));
             // Recording the pick here is what keeps later stages from repeating it.
             difManager.enemyesInMap.Add(idEnemyFighter);
             enemyFighter = mm.playerFighters[idEnemyFighter];
@@ -102,13 +98,13 @@ public class MapLocationInfo : MonoBehaviour
             {
                 if (randomLoc)
                 {
-                    Array a = Enum.GetValues(typeof(LocationType));
+                    Array locationTypes = Enum.GetValues(typeof(LocationType));
                     do
                     {
                         // Throne is kept for bosses and the previous stage's type is skipped, so
                         // neighbouring normal stages never share a location.
-                        locationType = (LocationType)UnityEngine.Random.Range(0, a.Length);
-                    } while (locationType == previousLoc | locationType == LocationType.Throne);
+                        locationType = (LocationType)UnityEngine.Random.Range(0, locationTypes.Length);
+                    } while (locationType == previousLoc || locationType == LocationType.Throne);
                 }
             }
             else if (enemyType == EnemyType.SemiBoss)

@@ -53,7 +53,7 @@ public class MapManager : MonoBehaviour
         {
             SaveCell cell = SaveManager.Instance.saveData.campainSaver[0];
             int d = (int)diffInfo.difficulty;
-            this.gameObject.SetActive(true);
+            gameObject.SetActive(true);
             // Only stages whose opponent is the newly selected player character are rerolled; all
             // others keep their saved data.
             for (int i = 0; i < locations.Count; i++) /*Last in list is last enemy*/
@@ -100,7 +100,7 @@ public class MapManager : MonoBehaviour
         int d = (int)diffInfo.difficulty;
 
 
-        this.gameObject.SetActive(true);
+        gameObject.SetActive(true);
         // The generated flag is saved per difficulty, so a map is built once and reloaded on later
         // visits.
         isGenerated = cell.difficultyIsGenerated[d];

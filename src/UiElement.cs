@@ -132,7 +132,7 @@ public class UiElement : MonoBehaviour
 
     Vector2 GetDirection(WindowDir dir)
     {
-        Vector2 retDir = Vector3.zero;
+        Vector2 retDir = Vector2.zero;
         switch (dir)
         {
             case WindowDir.Up:

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using BraroLia.Localization;
 
 public class UiManager : MonoBehaviour
 {
@@ -140,15 +141,15 @@ public class UiManager : MonoBehaviour
         #region Buy Buttons
         // Runs every frame. boughtFighters must have an entry for every id
         // selectedCharacterIdTemporarily can hold.
-        if (MainManager.Instance.fighterInfos.boughtFighters[mm.selectedCharacterIdTemporarily] == true)
+        if (MainManager.Instance.fighterInfos.boughtFighters[mm.selectedCharacterIdTemporarily])
         {
             if (mm.selectedCharacterId == mm.selectedCharacterIdTemporarily)
             {
-                buttonSelectCharacter.text = BraroLia.Localization.LANRIDORLocalization.Instance.GetText("SELECTED", 0);
+                buttonSelectCharacter.text = LANRIDORLocalization.Instance.GetText("SELECTED", 0);
             }
             else
             {
-                buttonSelectCharacter.text = BraroLia.Localization.LANRIDORLocalization.Instance.GetText("SELECT", 0);
+                buttonSelectCharacter.text = LANRIDORLocalization.Instance.GetText("SELECT", 0);
             }
             buttonInventory.SetActive(true);
             price.SetActive(false);
@@ -158,7 +159,7 @@ public class UiManager : MonoBehaviour
             priceModel.text =  GoogleSheetVariables.Instance._googleSheetShopCharacter.CHARACTER.ToString();
             price.SetActive(true);
             buttonInventory.SetActive(false);
-            buttonSelectCharacter.text = BraroLia.Localization.LANRIDORLocalization.Instance.GetText("BUY", 0);
+            buttonSelectCharacter.text = LANRIDORLocalization.Instance.GetText("BUY", 0);
         }
         #endregion
 
@@ -318,7 +319,7 @@ public class UiManager : MonoBehaviour
 
     public void RefreshSettingWindow(FighterManager fighter)
     {
-        characterSettingNameText.text = BraroLia.Localization.LANRIDORLocalization.Instance.GetText(fighter.nameModel, 0);
+        characterSettingNameText.text = LANRIDORLocalization.Instance.GetText(fighter.nameModel, 0);
         // The rect covers the whole texture. A new sprite is created on every refresh, with a
         // centre pivot and 100 pixels per unit.
         Rect rect = new Rect(0, 0, fighter.character.profilePictureSmall.width, fighter.character.profilePictureSmall.height);
@@ -351,9 +352,7 @@ public class UiManager : MonoBehaviour
     public void ChangeFighterClassSetting(string fClass)
     {
         fighterClassSetting = (FighterManager.FighterClass)System.Enum.Parse(typeof(FighterManager.FighterClass), fClass, true);
-        // This local shadows the field of the same name.
-        MenuManager mm = MainManager.Instance.extendedCompoments.menuManager;
-        mm.ChangeModelSetting(0);
+        MainManager.Instance.extendedCompoments.menuManager.ChangeModelSetting(0);
     }
 
     public void ViewActiveCards(bool on)
@@ -374,11 +373,11 @@ public class UiManager : MonoBehaviour
 
     public void ChangeLevelAttack(string levelName)
     {
-        CardInfo.Level clTemp = cardLevel;
+        CardInfo.Level previousLevel = cardLevel;
         cardLevel = (CardInfo.Level)System.Enum.Parse(typeof(CardInfo.Level), levelName, true);
         // The array is read before the level test, so comlitedLevels needs an entry even for level
-        // 0. Levels at 0 or below are always open.
-        if (MainManager.Instance.comlitedLevels[(int)cardLevel] == true || (int)cardLevel <= 0)
+        // Common. Common is always open.
+        if (MainManager.Instance.comlitedLevels[(int)cardLevel] || cardLevel <= CardInfo.Level.Common)
         {
             if (isActiveCards)
             {
@@ -414,7 +413,7 @@ public class UiManager : MonoBehaviour
             // A locked level shows its blocked notice and restores the previous level, leaving the
             // visible cards as they were. blockedInfo needs an entry per level.
             blockedInfo[(int)cardLevel].SetActive(true);
-            cardLevel = clTemp;
+            cardLevel = previousLevel;
         }
     }
 
