@@ -57,7 +57,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J9_StartFightFillsTheInventoryAndLoadsThePresentation()
+    public void StartFightFillsTheInventoryAndLoadsThePresentation()
     {
         // A restored Easy map at its fourth battle: the fight starts only from the shown map, at that stage.
         game.StartWith("Main", cell => { Equipped(cell); cell.difficultyIsGenerated[0] = true; cell.idBattle = 3; cell.enemyesFighters[0, 3] = 5; cell.locationsId[0, 3] = 2; });
@@ -77,7 +77,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J9_FighterWithEmptySlotsStillFights()
+    public void FighterWithEmptySlotsStillFights()
     {
         ToFight(cell => { });
         Assert.All(Inventory.playerAbilities.Concat(Inventory.playerSpells), Assert.Null);
@@ -87,7 +87,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J10_PresentationPosesBothFightersThenLoadsTheFight()
+    public void PresentationPosesBothFightersThenLoadsTheFight()
     {
         string screen = ToPresentation(cell => { });
         CharactersPresent present = Harness.Find<CharactersPresent>();
@@ -106,7 +106,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J11_StatCardsAndSpellsChangeTheFightUntilALifeRunsOut()
+    public void StatCardsAndSpellsChangeTheFightUntilALifeRunsOut()
     {
         string screen = ToFight(Equipped);
         Assert.Equal(1100, P1.lifePoints);
@@ -139,7 +139,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J11_EachSpellDoesItsCardsEffect()
+    public void EachSpellDoesItsCardsEffect()
     {
         // Thorns and Shield on Kai, Vampiric and Block on the enemy.
         ToFight(cell =>
@@ -180,7 +180,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J11_SecondPlayersShieldAndBlockGoOnItsOwnFighter()
+    public void SecondPlayersShieldAndBlockGoOnItsOwnFighter()
     {
         ToFight(cell => { }, () => Enemy("CARD_SHIELD_Common", "CARD_BLOCK_Common"));
         P2.currentGaugePoints = 100;
@@ -192,7 +192,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J11_RegenHealsForItsTimeAndAttackSpellsDealTheirValue()
+    public void RegenHealsForItsTimeAndAttackSpellsDealTheirValue()
     {
         ToFight(cell =>
         {
@@ -214,7 +214,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J11_SpellWithoutGaugeDoesNothing()
+    public void SpellWithoutGaugeDoesNothing()
     {
         ToFight(Equipped);
         P1.currentGaugePoints = 29;
@@ -226,7 +226,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J12_WinPaysAndTheNextBattleFollows()
+    public void WinPaysAndTheNextBattleFollows()
     {
         ToFight(cell => { });
         int next = Harness.Cell.enemyesFighters[0, 1];
@@ -247,7 +247,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J12_BossWinGivesACardAndTheLastBattlePassesTheCampaign()
+    public void BossWinGivesACardAndTheLastBattlePassesTheCampaign()
     {
         ToFight(cell => { cell.idBattle = 9; cell.difficultyIsGenerated[0] = true; cell.enemyesType[0, 9] = 2; cell.enemyesFighters[0, 9] = 4; });
         Assert.Equal(MapLocationInfo.EnemyType.Boss, Inventory.enemyType);
@@ -266,7 +266,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J12_LossesSpendLivesThenTheExtraLifeOfferRunsOut()
+    public void LossesSpendLivesThenTheExtraLifeOfferRunsOut()
     {
         ToFight(cell => cell.difficultyLivesCurrent[0] = 1);
         P1.currentLifePoints = 1;
@@ -292,7 +292,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J12_ExtraLifeReplaysTheFight()
+    public void ExtraLifeReplaysTheFight()
     {
         ToFight(cell => { cell.difficultyLivesCurrent[0] = 0; cell.idBattle = 1; });
         P1.currentLifePoints = 1;
@@ -307,7 +307,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J13_MenuCheatsSyncAndChangeWhatTheyName()
+    public void MenuCheatsSyncAndChangeWhatTheyName()
     {
         game.Start("Main");
         string screen = game.Do("click cheats", "click trainingMode");
@@ -337,7 +337,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J13_FightCheatsChangeLifeAndGauge()
+    public void FightCheatsChangeLifeAndGauge()
     {
         ToFight(cell => { });
         P1.currentLifePoints = 950;
@@ -354,7 +354,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void Rule_CritRaisesTheHitAndDodgeMakesItMiss()
+    public void CritRaisesTheHitAndDodgeMakesItMiss()
     {
         ToFight(Equipped, () => Inventory.enemyAbilities.Clear());
         Stats(1).criticalChance = 100;
@@ -385,7 +385,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void Rule_RewardGrowsWithDifficultyAndEnemyAndLivesResetAfterTheLast()
+    public void RewardGrowsWithDifficultyAndEnemyAndLivesResetAfterTheLast()
     {
         ToFight(cell => { cell.activeDifficulty = 2; cell.idBattle = 4; cell.difficultyLivesCurrent[2] = -1; }, null, "Hard");
         Assert.Equal(MapLocationInfo.EnemyType.SemiBoss, Inventory.enemyType);
@@ -406,7 +406,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void Rule_EnemyCardsTakeTheDifficultysLevelRaisedByTheEnemyType()
+    public void EnemyCardsTakeTheDifficultysLevelRaisedByTheEnemyType()
     {
         game.Start("Main");
         Inventory.enemy = Scenes.assets.fighters[3];
@@ -422,7 +422,7 @@ public class FightJobTests
     }
 
     [Fact]
-    public void J14_PausePanelAsksForThePauseAdOnce()
+    public void PausePanelAsksForThePauseAdOnce()
     {
         ToFight(cell => { });
         Assert.Contains("ads: show 'pause' asked", game.Do("click pause"));

@@ -12,7 +12,7 @@ public class MenuJobTests
     static FighterManager[] Fighters => Scenes.assets.fighters;
 
     [Fact]
-    public void J2_StartRestoresTheSaveIntoTheMenu()
+    public void StartRestoresTheSaveIntoTheMenu()
     {
         game.StartWith("Main", cell =>
         {
@@ -54,7 +54,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J2_FirstRunWithNoSaveFileStartsANewCampaign()
+    public void FirstRunWithNoSaveFileStartsANewCampaign()
     {
         string screen = game.Start("Main");
         Assert.False(File.Exists(Path.Combine(game.save, "campain.sav")));
@@ -66,7 +66,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J3_WindowsSlideAndDialogsShowTheFighter()
+    public void WindowsSlideAndDialogsShowTheFighter()
     {
         game.Start("Main");
         game.Do("click shop", "wait 1");
@@ -100,7 +100,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J4_ShopListsFiltersAndSells()
+    public void ShopListsFiltersAndSells()
     {
         game.StartWith("Main", cell => cell.money = 250);
         string screen = game.Do("click shop", "wait 1");
@@ -132,7 +132,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J4_EarnedLevelShowsItsCards()
+    public void EarnedLevelShowsItsCards()
     {
         game.StartWith("Main", cell => cell.endDifficulty[1] = true);
         string screen = game.Do("click shop", "wait 1", "click Uncommon");
@@ -142,7 +142,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J5_PreviewShowsAnEnlargedCopyWithoutButtonsUntilClosed()
+    public void PreviewShowsAnEnlargedCopyWithoutButtonsUntilClosed()
     {
         game.Start("Main");
         string screen = game.Do("click shop", "wait 1", "click CARD_HEALTH_Common/info", "wait 1");
@@ -159,7 +159,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J6_FusionTakesThreeCopiesAndGrantsTheNextLevel()
+    public void FusionTakesThreeCopiesAndGrantsTheNextLevel()
     {
         game.StartWith("Main", cell => { cell.money = 100; cell.playerCards.AddRange(new[] { 0, 0, 0, 15 }); });
         string screen = game.Do("click fusion", "wait 1");
@@ -191,7 +191,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J6_FusionWithTooLittleMoneyOrOfAnEpicCardChangesNothing()
+    public void FusionWithTooLittleMoneyOrOfAnEpicCardChangesNothing()
     {
         game.StartWith("Main", cell => { cell.money = 40; cell.playerCards.AddRange(new[] { 0, 0, 0 }); });
         game.Do("click fusion", "wait 1", "click CARD_DAMAGE_Common/alchemiInfo", "wait 1", "click combine");
@@ -207,7 +207,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J6_FusionNeedingFewerThanThreeCopiesTakesWhatThereIs()
+    public void FusionNeedingFewerThanThreeCopiesTakesWhatThereIs()
     {
         game.StartWith("Main", cell => { cell.money = 100; cell.playerCards.AddRange(new[] { 0, 15 }); });
         Main.extendedCompoments.cardManager.cardToCombine = 1;
@@ -222,7 +222,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J7_SlotListsCardsOfItsTypeAndEquipsOneThatSurvivesARestart()
+    public void SlotListsCardsOfItsTypeAndEquipsOneThatSurvivesARestart()
     {
         game.StartWith("Main", cell => cell.playerCards.AddRange(new[] { 0, 15, 30 }));
         string screen = game.Do("click fighter", "wait 1", "click attackSlots0", "wait 1");
@@ -243,7 +243,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J7_CardOfAnotherTypeIsNotEquipped()
+    public void CardOfAnotherTypeIsNotEquipped()
     {
         game.Start("Main");
         CardInventery inventery = new GameObject("inventery").AddComponent<CardInventery>();
@@ -266,7 +266,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void J8_MapIsGeneratedSavedRestoredAndRegeneratedAfterAFighterChange()
+    public void MapIsGeneratedSavedRestoredAndRegeneratedAfterAFighterChange()
     {
         game.StartWith("Main", cell => cell.idBattle = 2);
         game.Do("click map", "wait 1", "click difficulties", "wait 1", "click Easy", "wait 3");

@@ -12,7 +12,7 @@ public class ScreenJobTests
     readonly Harness game = new Harness();
 
     [Fact]
-    public void J1_LogoFadesAndLoadsTheSceneTheSaveChooses()
+    public void LogoFadesAndLoadsTheSceneTheSaveChooses()
     {
         game.Start("Logo");
         Assert.Contains("[scenes] Logo", game.Do("wait 5"));
@@ -26,7 +26,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J1_SkipAtOnceFadesOutAndLoadsSooner()
+    public void SkipAtOnceFadesOutAndLoadsSooner()
     {
         game.Start("Logo");
         AudioSource music = Harness.Find<AudioSource>();
@@ -41,7 +41,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J14_TestAdsReportsNoAdDataAndTheBookReadFromItsFile()
+    public void TestAdsReportsNoAdDataAndTheBookReadFromItsFile()
     {
         string screen = game.Start("TestAds");
         Assert.Contains("Не загружены данные по Crosspromo и Youtube", screen);
@@ -54,7 +54,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J15_EventBusCallsListenersUntilRemoved()
+    public void EventBusCallsListenersUntilRemoved()
     {
         int heard = 0;
         UnityEngine.Events.UnityAction listener = () => heard++;
@@ -69,7 +69,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J16_FadingAutoFadeAndTextBackgroundChangeFrameByFrame()
+    public void FadingAutoFadeAndTextBackgroundChangeFrameByFrame()
     {
         game.Start("Main");
         Fading fading = Harness.Find<Fading>();
@@ -95,7 +95,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J16_GradientFlagsSoundAndFightControllerDoWhatTheirCodeSays()
+    public void GradientFlagsSoundAndFightControllerDoWhatTheirCodeSays()
     {
         game.Start("Main");
         gradientVs title = Harness.Find<gradientVs>();
@@ -119,7 +119,7 @@ public class ScreenJobTests
     }
 
     [Fact]
-    public void J17_BenchmarkSpawnsTextMeshProOrTextMeshBySpawnType()
+    public void BenchmarkSpawnsTextMeshProOrTextMeshBySpawnType()
     {
         game.Start("Benchmark");
         TextMeshPro[] texts = Engine.AllObjects.Select(g => g.GetComponent<TextMeshPro>()).Where(t => t != null).ToArray();
