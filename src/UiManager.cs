@@ -368,7 +368,7 @@ public class UiManager : MonoBehaviour
         isActiveCards = on;
         // Reapplies the current level filter, so only cards of that level stay visible in the
         // newly shown group.
-        ChangeUsingType(cardLevel.ToString());
+        ChangeLevel(cardLevel.ToString());
     }
 
     public void ChangeLevelAttack(string levelName)
@@ -417,7 +417,7 @@ public class UiManager : MonoBehaviour
         }
     }
 
-    void ChangeUsingType(string levelName)
+    void ChangeLevel(string levelName)
     {
         // Parses cardLevel from its own name, so the level itself is unchanged. Unlike
         // ChangeLevelAttack, this applies no lock check.
